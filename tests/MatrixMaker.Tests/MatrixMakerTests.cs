@@ -99,7 +99,7 @@ namespace MatrixMaker.Tests
 			MatrixMaker form = new MatrixMaker();
 			set(form);
 			form.Show();
-			((Button)form.Controls.Find("MakeMatrixButton", true)[0]).PerformClick();
+			Find<Button>(form, "MakeMatrixButton").PerformClick();
 			return form;
 		}
 
