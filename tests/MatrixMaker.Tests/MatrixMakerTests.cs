@@ -86,12 +86,15 @@ namespace MatrixMaker.Tests
 
 	public class JobTests : InFolder
 	{
-		private static readonly string[] fanOuts = { "app.c>lib.h", "app.c>big.c", "big.c>lib.h" };
-
-		private static string Testability(string row, string col)
+		/// <summary>
+		/// Expected cells: 1 on the diagonal, -0.1 where "row>col" is listed, 0 elsewhere.
+		/// </summary>
+		private static Func<string, string, string> Cells(params string[] rowToCol)
 		{
-			return row == col ? "1" : fanOuts.Contains(row + ">" + col) ? "-0.1" : "0";
+			return (r, c) => r == c ? "1" : rowToCol.Contains(r + ">" + c) ? "-0.1" : "0";
 		}
+
+		private static readonly Func<string, string, string> Testability = Cells("app.c>lib.h", "app.c>big.c", "big.c>lib.h");
 
 		private MatrixMaker PressMakeMatrix(Action<MatrixMaker> set)
 		{
@@ -138,13 +141,12 @@ namespace MatrixMaker.Tests
 		public void MakeMatrixWritesTheFiveFiles()
 		{
 			WriteThreeFiles();
-			string[] fanIns = { "lib.h<app.c", "lib.h<big.c", "big.c<app.c" };
 			using (MatrixMaker form = PressMakeMatrix(f => { }))
 				Assert.Equal("Ready...: Matrix has been created.", Find<StatusBar>(form, "StatusBar").Text);
 
 			string[] names = Names();
 			Assert.Equal(new[] { "app.c", "big.c", "lib.h" }, names.OrderBy(n => n, StringComparer.Ordinal));
-			AssertMatrix("OutImportanceMatrix.mtx", (r, c) => r == c ? "1" : fanIns.Contains(r + "<" + c) ? "-0.1" : "0");
+			AssertMatrix("OutImportanceMatrix.mtx", Cells("lib.h>app.c", "lib.h>big.c", "big.c>app.c"));
 			AssertMatrix("OutTestabilityMatrix.mtx", Testability);
 			Assert.Equal(new[] { "1", "1", "1" }, Lines("OutResultImportanceMatrix.mtx"));
 			string[] betas = Lines("OutResultTestabilityMatrix.mtx");
