@@ -92,13 +92,14 @@ namespace MatrixMaker
 				try
 				{
 					// A file missing from the metrics table gives a null MetricInfo, and the
-					// exception shows a message; that file's testability line is then skipped, so
-					// later lines shift against the matrix rows.
+					// exception shows a message; that file's testability line is then 1, so later
+					// lines stay in step with the matrix rows.
 					swResultTestability.WriteLine(calculateBetaValue((MetricInfo)metricsHash[mt.fileName])); 
 				}
 				catch(Exception ex)
 				{
 					MessageBox.Show("File is not in hash table, possible reason case sensitive comparison\n" + ex.ToString());
+					swResultTestability.WriteLine("1");
 				}
 			}
 			swResultImportance.Flush();

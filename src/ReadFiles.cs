@@ -34,11 +34,12 @@ namespace MatrixMaker
 		}
 		public void ReadFanInFiles(string fanInFileName)
 		{
+			StreamReader sr = null;
 			try
 			{
 				string line;
 				int linecounter = 0;
-				StreamReader sr = new StreamReader(fanInFileName);//cvs untouffondated file
+				sr = new StreamReader(fanInFileName);//cvs untouffondated file
 				while((line = sr.ReadLine()) != null) //read lines until the end of the file.
 				{
 					// The first two lines of each dependency list are headers.
@@ -85,7 +86,6 @@ namespace MatrixMaker
 					FilesHash.Add(_tempFileNameFile.Name,_tempFileNameFile); //Put fileName and file in the Hash Table. this is reading cvs untouffondated file.
 			
 				}
-				sr.Close(); // close the file
 			}
 			catch(Exception ex)
 			{
@@ -93,15 +93,21 @@ namespace MatrixMaker
 				// FilesHash.
 				System.Windows.Forms.MessageBox.Show(ex.ToString(),"ReadFanInFiles");
 			}
+			finally
+			{
+				if(sr != null)
+					sr.Close(); // close the file
+			}
 		}
 		public void ReadFanOutFiles(string fanOutFileName)
 		{
+			StreamReader sr = null;
 			try
 			{
 				string line;		
 				File _tempFile;// define a tempoary file instance to hold the File info, it also directly copied into Files Hash.
 				int linecounter = 0; // count lines to remove the first two linec
-				StreamReader sr = new StreamReader(fanOutFileName); 
+				sr = new StreamReader(fanOutFileName); 
 				while((line = sr.ReadLine()) != null) //read lines until the end of the file.
 				{
 					if(linecounter < 2) //remove the first two lines 
@@ -137,12 +143,16 @@ namespace MatrixMaker
 						FilesHash.Add(_tempFile.Name,_tempFile);
 
 				}
-				sr.Close(); // close the file
 			}
 			catch(Exception ex)
 			{
 				System.Windows.Forms.MessageBox.Show(ex.ToString(),"ReadFanOutFiles");
 			}		
+			finally
+			{
+				if(sr != null)
+					sr.Close(); // close the file
+			}
 		}
 	}
 }

@@ -66,11 +66,12 @@ namespace MatrixMaker
 		}
 		public Hashtable readMetricFile(string metricFileName)
 		{
+			StreamReader sr = null;
 			try
 			{
 				string line;
 				int linecounter = 0;
-				StreamReader sr = new StreamReader(metricFileName);//cvs untouffondated file	
+				sr = new StreamReader(metricFileName);//cvs untouffondated file	
 				while((line = sr.ReadLine()) != null) //read lines until the end of the file.
 				{
 					// Only one header line here, unlike the dependency lists.
@@ -108,11 +109,15 @@ namespace MatrixMaker
 					// kept.
 					metricInfoHT.Add(_tempMetricInfo.FileName,_tempMetricInfo);
 				}
-				sr.Close();
 			}
 			catch(Exception ex)
 			{
 				System.Windows.Forms.MessageBox.Show(ex.ToString());
+			}
+			finally
+			{
+				if(sr != null)
+					sr.Close();
 			}
 			return metricInfoHT;
 		}
