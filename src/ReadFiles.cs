@@ -118,10 +118,7 @@ namespace MatrixMaker
 					string[] words = line.Split('\t'); // it is tab separated file
 					_tempFile = new File(); //intilaize file instance and fileName and fileNumber
 					_tempFile.Name = words[0];
-					Int32 _tempNumberOfFanOutFile =Convert.ToInt32(words[1]);
-				
-				
-					_tempFile.fanOutSize =_tempNumberOfFanOutFile; 
+					_tempFile.fanOutSize = Convert.ToInt32(words[1]);
 					Console.WriteLine("	-File Name {0}",_tempFile.Name);
 					if(words.Length > 2)
 					{
