@@ -162,25 +162,25 @@ namespace MatrixMaker
 
 				for(int innerCounter=1; innerCounter<=matrixAL.Count;innerCounter++)
 				{
-					string spaceOrAlpha= "0";
+					string cellValue= "0";
 					if(_tempHT.ContainsKey(innerCounter)){
-						spaceOrAlpha = Alpha;
+						cellValue = Alpha;
 					}
 					// The interface weight replaces alpha only in dependency cells whose column
 					// file has fan-in at or above the threshold; the default threshold -2 matters
 					// only when simulation is off.
-					if(spaceOrAlpha != "0" && simulateInterface && ((File)FilesHash[fileNumberToFileNameHT[innerCounter]]).fanInSize >= fanInSize4Interface)
+					if(cellValue != "0" && simulateInterface && ((File)FilesHash[fileNumberToFileNameHT[innerCounter]]).fanInSize >= fanInSize4Interface)
 						// we go here, if we have fan-in for that cell
-						spaceOrAlpha = Alpha4Interface;
+						cellValue = Alpha4Interface;
 					// The diagonal is always "1", even if a file lists itself.
 					if(innerCounter == mt.fileNumber)
-						spaceOrAlpha = "1";
+						cellValue = "1";
 					// The last column has no trailing space, so rows split cleanly on single
 					// spaces.
 					if(innerCounter == matrixAL.Count)
-						sw.Write(spaceOrAlpha);
+						sw.Write(cellValue);
 					else
-						sw.Write(spaceOrAlpha + " ");
+						sw.Write(cellValue + " ");
 				}
 				sw.WriteLine();
 			}
@@ -207,16 +207,16 @@ namespace MatrixMaker
 
 				for(int innerCounter=1; innerCounter<=matrixAL.Count;innerCounter++)
 				{
-					string spaceOrAlpha= "0";
+					string cellValue= "0";
 					if(_tempHT.ContainsKey(innerCounter)){
-						spaceOrAlpha = Alpha;
+						cellValue = Alpha;
 					}
 					if(innerCounter == mt.fileNumber)
-						spaceOrAlpha = "1";
+						cellValue = "1";
 					if(innerCounter == matrixAL.Count)
-						sw.Write(spaceOrAlpha);
+						sw.Write(cellValue);
 					else
-						sw.Write(spaceOrAlpha + " ");
+						sw.Write(cellValue + " ");
 				}
 				sw.WriteLine();
 			}
