@@ -167,8 +167,8 @@ namespace MatrixMaker
 						cellValue = Alpha;
 					}
 					// The interface weight replaces alpha only in dependency cells whose column
-					// file has fan-in at or above the threshold; the default threshold -2 matters
-					// only when simulation is off.
+					// file has fan-in at or above the threshold; the default threshold -2 is never
+					// compared, since setSimulationParameters sets it when it turns simulation on.
 					if(cellValue != "0" && simulateInterface && ((File)FilesHash[fileNumberToFileNameHT[innerCounter]]).fanInSize >= fanInSize4Interface)
 						// we go here, if we have fan-in for that cell
 						cellValue = Alpha4Interface;
